@@ -303,6 +303,28 @@ public class MazeMapTile : MonoBehaviour
 		
 		visionState = newState;
 		
+		startAlphaValue = spriteDarkening.color.a;
+		visionAlphaDiff = ( newState == MapTileVisionState.Dark ? kDarkAlpha : ( newState == MapTileVisionState.Partial ? kPartialAlpha : kFullColor ) ) - startAlphaValue;
 		startAnimationTime = Time.time;
+	}
+	
+	// Update is called once per frame
+	void Update()
+	{
+		if( startAnimationTime < 0 )
+		{
+			return;
+		}
+		
+		// Fade the darkening to the vision state's alpha
+		float animationPerc = ( Time.time - startAnimationTime ) / kVisionAnimationDuration;
+		if( animationPerc >= 1 )
+		{
+			animationPerc = 1;
+			startAnimationTime = -1;
+		}
+		Color darkening = spriteDarkening.color;
+		darkening.a = startAlphaValue + visionAlphaDiff * animationPerc;
+		spriteDarkening.color = darkening;
 	}
 }
