@@ -62,7 +62,7 @@ public class ColumnsTests
 	[Fact]
 	public void WithNoFreeTopCellForANewPieceColumnsCrashLoads()
 	{
-		ColumnGameController game = StartColumns();
+		StartColumns();
 		Game.Frames( 40, "Down" );
 		for( int c = 0; c < ColumnBoard.kNumCols; c++ )
 		{

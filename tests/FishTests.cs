@@ -103,7 +103,7 @@ public class FishTests
 	[Fact]
 	public void FallingBehindTheCameraLoadsFishCrash()
 	{
-		PlayerFishController fish = StartFish();
+		StartFish();
 		Game.Frames( 100, "Left" );
 		Assert.Equal( "Fish", Game.Level );
 		Game.Frames( 100, "Left" );
