@@ -18,12 +18,16 @@ public class FishTests
 		PlayerFishController fish = StartFish();
 		Transform cam = Camera.mainCamera.transform;
 
-		// swimSpeed 5 from x -4, the camera 4 ahead; the coral at x 10 stops the fish
+		// swimSpeed 5 from x -4, the camera 4 ahead; the coral at x 10 stops the fish, swimming right or up
 		Game.Frames( 20, "Right" );
 		Assert.Equal( -2f, fish.transform.position.x, 3 );
 		Assert.Equal( 2f, cam.position.x, 3 );
 		Game.Frames( 120, "Right" );
 		Assert.InRange( fish.transform.position.x, 8f, 8.7f );
+		// Under the coral, swimming up stops at its underside
+		fish.transform.position = new Vector3( 10, -3, 1 );
+		Game.Frames( 40, "Up" );
+		Assert.Equal( -1.63f, fish.transform.position.y, 2 );
 
 		Game.Frames( 1, "C" );
 		Transform fireball = FireballManager.fireball.transform;

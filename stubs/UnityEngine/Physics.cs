@@ -44,13 +44,11 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		private static RaycastHit lastHit;
-
 		// The nearest collider that the swept sphere meets within distance, passing over those it overlaps at
-		// the origin. The engine writes the hit only when the cast meets something: a miss leaves the last one.
+		// the origin. A miss leaves the hit empty.
 		public static bool SphereCast( Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance )
 		{
-			hitInfo = lastHit;
+			hitInfo = new RaycastHit();
 			bool found = false;
 			foreach( SphereCollider other in Engine.Colliders() )
 			{
@@ -72,10 +70,6 @@ namespace UnityEngine
 					hitInfo.collider = other;
 					hitInfo.point = other.transform.position + new Vector3( ( direction.x * travelled - toCenter.x ) * toSurface, ( direction.y * travelled - toCenter.y ) * toSurface, ( direction.z * travelled - toCenter.z ) * toSurface );
 				}
-			}
-			if( found )
-			{
-				lastHit = hitInfo;
 			}
 			return found;
 		}

@@ -140,16 +140,16 @@ public class PlayerFishController : MonoBehaviour
 		moveYVector.Normalize();
 		
 		willCollide = true;
-		RaycastHit hit;
+		RaycastHit chunk1Hit, chunk2Hit, upHit, downHit;
 		
 		bool hitChunk1 = false;
 		bool hitChunk2 = false;
 		
-		if (Physics.SphereCast(transform.position, 0.31f, moveXVector, out hit, Mathf.Abs(moveX + 0.63f)) && hit.collider.gameObject.tag == "Coral")
+		if (Physics.SphereCast(transform.position, 0.31f, moveXVector, out chunk1Hit, Mathf.Abs(moveX + 0.63f)) && chunk1Hit.collider.gameObject.tag == "Coral")
 		{
 			hitChunk1 = true;
 		}
-		if (Physics.SphereCast(transform.position, 0.31f, moveXVector, out hit, Mathf.Abs(moveX - 0.63f)) && hit.collider.gameObject.tag == "Coral")
+		if (Physics.SphereCast(transform.position, 0.31f, moveXVector, out chunk2Hit, Mathf.Abs(moveX - 0.63f)) && chunk2Hit.collider.gameObject.tag == "Coral")
 		{
 			hitChunk2 = true;
 		}
@@ -157,11 +157,11 @@ public class PlayerFishController : MonoBehaviour
 		
 		bool needMoveDown = false;
 		bool needMoveUp = false;
-		if (Physics.SphereCast(transform.position, 0.31f, moveYVector, out hit, Mathf.Abs(moveY + 0.63f)) && hit.collider.gameObject.tag == "Coral")
+		if (Physics.SphereCast(transform.position, 0.31f, moveYVector, out upHit, Mathf.Abs(moveY + 0.63f)) && upHit.collider.gameObject.tag == "Coral")
 		{
 			needMoveUp = true;
 		}
-		if (Physics.SphereCast(transform.position, 0.31f, moveYVector, out hit, Mathf.Abs(moveY - 0.63f)) && hit.collider.gameObject.tag == "Coral")
+		if (Physics.SphereCast(transform.position, 0.31f, moveYVector, out downHit, Mathf.Abs(moveY - 0.63f)) && downHit.collider.gameObject.tag == "Coral")
 		{
 			needMoveDown = true;		
 		}
@@ -172,11 +172,11 @@ public class PlayerFishController : MonoBehaviour
 		}
 		else if (needMoveDown)
 		{
-			nextPosition.y = hit.point.y + 0.63f;
+			nextPosition.y = downHit.point.y + 0.63f;
 		}
 		else if (needMoveUp)
 		{
-			nextPosition.y = hit.point.y - 0.63f;
+			nextPosition.y = upHit.point.y - 0.63f;
 		}
 		if (hitChunk1 && hitChunk2)
 		{
@@ -184,11 +184,11 @@ public class PlayerFishController : MonoBehaviour
 		}
 		else if (hitChunk1)
 		{
-			nextPosition.x = hit.point.x - 0.63f;
+			nextPosition.x = chunk1Hit.point.x - 0.63f;
 		}
 		else if (hitChunk2)
 		{
-			nextPosition.x = hit.point.x + 0.63f;
+			nextPosition.x = chunk2Hit.point.x + 0.63f;
 		}
 		
 		if (!cameFromCameraCollision)
