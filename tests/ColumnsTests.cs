@@ -172,4 +172,25 @@ public class ColumnsTests
 		// The bank of 4 takes 3 for four alike and 1 for three, less the new piece
 		Assert.Equal( "7", game.textNumPiecesLeft.drawnText );
 	}
+
+	[Fact]
+	public void AfterAClearTheTilesAboveFallUpToTheTopRow()
+	{
+		ColumnGameController game = StartColumns();
+		for( int r = 0; r < 9; r++ )
+		{
+			TileAt( 2, r ).Type = r % 2 == 0 ? Blob : Moblin;
+		}
+		TileAt( 0, 9 ).Type = Hand;
+		TileAt( 1, 9 ).Type = Hand;
+		ColumnPiece piece = game.curPiece;
+		SetTypes( piece, Hand, Skeleton, Octoroc );
+		piece.SetCoordinate( 2, 10 );
+
+		// Lands in rows 9 to 11, clears row 9, and both tiles above fall a row
+		Game.Frames( 10, "Down" );
+		Assert.Equal( Destroying, TileAt( 2, 9 ).Type );
+		Game.Frames( 110 );
+		Assert.Equal( new[] { Skeleton, Octoroc, Empty }, new[] { TileAt( 2, 9 ).Type, TileAt( 2, 10 ).Type, TileAt( 2, 11 ).Type } );
+	}
 }

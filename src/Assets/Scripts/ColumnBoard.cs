@@ -167,7 +167,7 @@ public class ColumnBoard : MonoBehaviour {
         for (int i = foundY; i < kNumRows; i++) {
             curTile = board[foundX,i];
 
-            if (curTile.Type == ColumnTile.TileType.Empty || curTile.Type == ColumnTile.TileType.Destroying || i == kNumRows - 1) {
+            if (curTile.Type == ColumnTile.TileType.Empty || curTile.Type == ColumnTile.TileType.Destroying) {
                 if (currentPiece.Count > 0) {
                     resultingTiles.Add(currentPiece);
                     currentPiece = new List<ColumnTile>();
@@ -178,6 +178,9 @@ public class ColumnBoard : MonoBehaviour {
                     currentPiece.Add(curTile);
                 }
             }
+        }
+        if (currentPiece.Count > 0) {
+            resultingTiles.Add(currentPiece);
         }
 
         return resultingTiles;
