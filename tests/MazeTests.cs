@@ -89,6 +89,25 @@ public class MazeTests
 		Assert.True( TileAt( 2, 2 ).spriteDarkening.color.a < 1f );
 		Game.Frames( 13 );
 		Assert.Equal( 0f, TileAt( 2, 2 ).spriteDarkening.color.a );
+
+		// Vision at the right edge stops there, and does not come round into the next row
+		TileAt( 0, 2 ).Visibility = MazeMapTile.MapTileVisionState.Dark;
+		MazeMap.Instance.SetMapVisionRadially( 2, 1, 1 );
+		Assert.Equal( MazeMapTile.MapTileVisionState.Dark, TileAt( 0, 2 ).Visibility );
+	}
+
+	[Fact]
+	public void AMazeWithAnEmptySlotStartsAndSetsItsVision()
+	{
+		Game.Load( "Maze" );
+		Object.DestroyImmediate( Game.Find( "Tile 2,2" ) );
+		Game.Frames( 60 );
+		Assert.Null( TileAt( 2, 2 ) );
+		Assert.Equal( 23, GameObject.FindGameObjectsWithTag( MazeGameController.kPelletTag ).Length );
+
+		MazeMap.Instance.SetMapVision( 1, 2, 3 );
+		Assert.Equal( MazeMapTile.MapTileVisionState.Dark, TileAt( 0, 0 ).Visibility );
+		Assert.Equal( MazeMapTile.MapTileVisionState.Visible, TileAt( 0, 2 ).Visibility );
 	}
 
 	[Fact]

@@ -40,7 +40,10 @@ public class MazeMap : MonoBehaviour {
 		// Generate pellets
 		foreach( MazeMapTile curTile in sortedTiles )
 		{
-			curTile.GeneratePellets();
+			if( curTile != null )
+			{
+				curTile.GeneratePellets();
+			}
 		}
 	}
 	
@@ -156,7 +159,10 @@ public class MazeMap : MonoBehaviour {
 		// Set all to darkness first
 		foreach( MazeMapTile mapTile in sortedTiles )
 		{
-			mapTile.Visibility = MazeMapTile.MapTileVisionState.Dark;
+			if( mapTile != null )
+			{
+				mapTile.Visibility = MazeMapTile.MapTileVisionState.Dark;
+			}
 		}
 	
 		MazeMapTile visionableTile = null;
@@ -241,7 +247,7 @@ public class MazeMap : MonoBehaviour {
 	
 	public MazeMapTile GetTileForCoords( int xCoord, int yCoord )
 	{
-		if( xCoord < 0 || yCoord < 0 || sortedTiles == null )
+		if( xCoord < 0 || yCoord < 0 || xCoord >= numTilesPerRow || sortedTiles == null )
 		{
 			return null;
 		}
