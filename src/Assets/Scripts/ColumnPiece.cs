@@ -46,10 +46,10 @@ public class ColumnPiece : MonoBehaviour {
         
         // Snap incorrect floating point rounding here
         if (xPerCoord - Mathf.FloorToInt(xPerCoord) > 0.99f) {
-            xPerCoord = (float)Mathf.RoundToInt(xPerCoord);
+            xPerCoord = Mathf.RoundToInt(xPerCoord);
         }
         if (yPerCoord - Mathf.FloorToInt(yPerCoord) > 0.99f) {
-            yPerCoord = (float)Mathf.RoundToInt(yPerCoord);
+            yPerCoord = Mathf.RoundToInt(yPerCoord);
         }
         
         
@@ -76,7 +76,7 @@ public class ColumnPiece : MonoBehaviour {
                 newTile.transform.parent = transform;
                 pos = new Vector3();
                 pos.x = 0;
-                pos.y = (float)i * yOffset;
+                pos.y = i * yOffset;
                 
                 newTile.transform.localPosition = pos;
                 pieceColumn.Add(newTile);
@@ -105,7 +105,7 @@ public class ColumnPiece : MonoBehaviour {
                 newTile.transform.parent = transform;
                 pos = new Vector3();
                 pos.x = 0;
-                pos.y = (float)i * yOffset;
+                pos.y = i * yOffset;
                 
                 newTile.transform.localPosition = pos;
                 pieceColumn.Add(newTile);
@@ -187,7 +187,7 @@ public class ColumnPiece : MonoBehaviour {
         // Position the individual tiles relative to the piece object
         for (int i = 0; i < pieceColumn.Count; i++) {
             newPos.x = 0;
-            newPos.y = (float)i * yOffset;
+            newPos.y = i * yOffset;
             pieceColumn[i].transform.localPosition = newPos;
         }
     }
