@@ -133,12 +133,7 @@ public class MazeMapTile : MonoBehaviour
 		int cornerWayIndex = spriteWalls.GetSpriteIdByName( k2Corner );
 		int straightWayIndex = spriteWalls.GetSpriteIdByName( k2Straight );
 		int oneWayIndex = spriteWalls.GetSpriteIdByName( k1Way );
-		int rotation;
-		{
-			Quaternion rotQuat = transform.localRotation;
-			Vector3 euler = rotQuat.eulerAngles;
-			rotation = Mathf.RoundToInt( euler.z );
-		}
+		int rotation = Mathf.RoundToInt( transform.localRotation.eulerAngles.z );
 		
 		upOpen = downOpen = rightOpen = leftOpen = false;
 		if( spriteWalls.spriteId == fourWayIndex )

@@ -93,8 +93,8 @@ public class GameController : MonoBehaviour
 			Destroy (b);
 		}
 		
-		var barrells = new System.Collections.Generic.List<GameObject>(GameObject.FindGameObjectsWithTag(Barrell.kTag));
-		foreach (var barrell in barrells)
+		GameObject[] barrells = GameObject.FindGameObjectsWithTag(Barrell.kTag);
+		foreach (GameObject barrell in barrells)
 		{
 			barrell.GetComponent<Barrell>().Reset();
 		}
