@@ -31,7 +31,7 @@ public class DirectionHelpers
                 {
                     return Direction.Left;
                 }
-        }//End Switch toReview
+        }//End Switch toReverse
         return Direction.Invalid;
     }
 }

@@ -169,15 +169,15 @@ public class MazeMap : MonoBehaviour {
 		centerTile.Visibility = MazeMapTile.MapTileVisionState.Visible;
 		
 		// Above
-		for( int x = 1; x < distance; x++ )
+		for( int offset = 1; offset < distance; offset++ )
 		{
-			visionableTile = GetTileForCoords( xCoord, yCoord + x );
+			visionableTile = GetTileForCoords( xCoord, yCoord + offset );
 			if( visionableTile == null )
 			{
 				break;
 			}
 			
-			if( CanMoveDirection( xCoord, yCoord + x, DirectionHelpers.Direction.Down ) )
+			if( CanMoveDirection( xCoord, yCoord + offset, DirectionHelpers.Direction.Down ) )
 			{
 				visionableTile.Visibility = MazeMapTile.MapTileVisionState.Visible;
 			}
@@ -188,15 +188,15 @@ public class MazeMap : MonoBehaviour {
 		}
 		
 		// Right
-		for( int y = 1; y < distance; y++ )
+		for( int offset = 1; offset < distance; offset++ )
 		{
-			visionableTile = GetTileForCoords( xCoord + y, yCoord );
+			visionableTile = GetTileForCoords( xCoord + offset, yCoord );
 			if( visionableTile == null )
 			{
 				break;
 			}
 			
-			if( CanMoveDirection( xCoord + y, yCoord, DirectionHelpers.Direction.Left ) )
+			if( CanMoveDirection( xCoord + offset, yCoord, DirectionHelpers.Direction.Left ) )
 			{
 				visionableTile.Visibility = MazeMapTile.MapTileVisionState.Visible;
 			}
@@ -207,15 +207,15 @@ public class MazeMap : MonoBehaviour {
 		}
 		
 		// Below
-		for( int z = 1; z < distance; z++ )
+		for( int offset = 1; offset < distance; offset++ )
 		{
-			visionableTile = GetTileForCoords( xCoord, yCoord - z );
+			visionableTile = GetTileForCoords( xCoord, yCoord - offset );
 			if( visionableTile == null )
 			{
 				break;
 			}
 			
-			if( CanMoveDirection( xCoord, yCoord - z, DirectionHelpers.Direction.Up ) )
+			if( CanMoveDirection( xCoord, yCoord - offset, DirectionHelpers.Direction.Up ) )
 			{
 				visionableTile.Visibility = MazeMapTile.MapTileVisionState.Visible;
 			}
@@ -226,15 +226,15 @@ public class MazeMap : MonoBehaviour {
 		}
 		
 		// Left
-		for( int q = 1; q < distance; q++ )
+		for( int offset = 1; offset < distance; offset++ )
 		{
-			visionableTile = GetTileForCoords( xCoord - q, yCoord );
+			visionableTile = GetTileForCoords( xCoord - offset, yCoord );
 			if( visionableTile == null )
 			{
 				break;
 			}
 			
-			if( CanMoveDirection( xCoord - q, yCoord, DirectionHelpers.Direction.Right ) )
+			if( CanMoveDirection( xCoord - offset, yCoord, DirectionHelpers.Direction.Right ) )
 			{
 				visionableTile.Visibility = MazeMapTile.MapTileVisionState.Visible;
 			}
