@@ -61,7 +61,7 @@ public class ColumnPiece : MonoBehaviour {
 
     public void SetStandardPieceRandomly() {
         // Reset the piece to 3 tiles, if it is bad
-        if (pieceColumn.Count != 3) {
+        if (pieceColumn.Count != kNumTilesPerPiece) {
             foreach (ColumnTile tile in pieceColumn) {
                 Destroy(tile.gameObject);
             }
@@ -70,7 +70,7 @@ public class ColumnPiece : MonoBehaviour {
             Vector3 pos = transform.localPosition;
             float yOffset = ColumnBoard.Instance.yOffset;
             // Create new tiles
-            for (int i = 0; i < 3; i++) {
+            for (int i = 0; i < kNumTilesPerPiece; i++) {
                 GameObject newObj = (GameObject)Instantiate(ColumnBoard.Instance.prefabBoardTile);
                 ColumnTile newTile = newObj.GetComponent<ColumnTile>();
                 newTile.transform.parent = transform;
@@ -84,7 +84,7 @@ public class ColumnPiece : MonoBehaviour {
         }
         
         // Set tiles to random colors
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < kNumTilesPerPiece; i++) {
             pieceColumn[i].SetRandomly();
         }
     }

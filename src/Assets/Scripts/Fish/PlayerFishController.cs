@@ -270,7 +270,7 @@ public class PlayerFishController : MonoBehaviour
 			isOn = !isOn;
 		}
 		
-		GameObject gcObject = GameObject.FindGameObjectWithTag("GameController");
+		GameObject gcObject = GameObject.FindGameObjectWithTag(GameController.kTag);
 		GameController gameController = gcObject.GetComponent<GameController>();
 		gameController.ResetGame();
 	}
