@@ -194,9 +194,9 @@ public class MazeGameController : MonoBehaviour {
 	{
 		if( player != null )
 		{
-			Vector3 newCamePos = player.transform.position;
-			newCamePos.z = -5f;
-			Camera.mainCamera.transform.position = newCamePos;
+			Vector3 newCamPos = player.transform.position;
+			newCamPos.z = -5f;
+			Camera.mainCamera.transform.position = newCamPos;
 		}
 	}
 }

@@ -33,13 +33,13 @@ public class PlayerFishController : MonoBehaviour
 	private bool willCollide;
 	private Vector3 nextPosition;
 	
-	private FireballManager fireballcontroller;
+	private FireballManager fireballManager;
 	
 	void Start () 
 	{
 		spritePlayerAnimations = gameObject.GetComponent<tk2dAnimatedSprite>();
 		
-		fireballcontroller = FireballManager.Instance;
+		fireballManager = FireballManager.Instance;
 	}
 	
 	private void CheckForLockup()
@@ -89,7 +89,7 @@ public class PlayerFishController : MonoBehaviour
 			{
 				isSpitting = true;
 				spitStart = Time.timeSinceLevelLoad;
-				fireballcontroller.SpewFireball(transform.position);		
+				fireballManager.SpewFireball(transform.position);		
 			}
 		}
 		
